@@ -17,6 +17,7 @@ public class DataEncryption
             Aes.Key = byKey;
             Aes.Mode = CipherMode.CFB;
             Aes.Padding = PaddingMode.PKCS7;
+            Aes.IV = new byte[16];//固定IV，与解密一致，相同明文得到相同密文
             //创建一个加密器
             var encryptor = Aes.CreateEncryptor();
 
@@ -39,6 +40,7 @@ public class DataEncryption
                 Aes.Key = byKey;
                 Aes.Mode = CipherMode.CFB;
                 Aes.Padding = PaddingMode.PKCS7;
+                Aes.IV = new byte[16];//固定IV，与加密一致
                 var decryptor = Aes.CreateDecryptor();
                 byte[] inputByteArray = Convert.FromBase64String(Text);
                 byte[] resultArray = decryptor.TransformFinalBlock(inputByteArray, 0, inputByteArray.Length);
