@@ -25,7 +25,7 @@ public class FileChoose : MonoBehaviour
         ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;
 
         ofn.dlgOwner = GetActiveWindow();
-        if (DllOpenFileDialog.GetSaveFileName(ofn) == true)
+        if (DllOpenFileDialog.GetOpenFileName(ofn) == true)
         {
             Debug.Log("filePath" + ofn.file);
             Debug.Log("fileName" + ofn.fileTitle);
@@ -47,7 +47,7 @@ public class FileChoose : MonoBehaviour
         ofn.flags = 0x00080000 | 0x00001000 | 0x00000800 | 0x00000008;
 
         ofn.dlgOwner = GetActiveWindow();
-        if (DllOpenFileDialog.GetSaveFileName(ofn) == true)
+        if (DllOpenFileDialog.GetOpenFileName(ofn) == true)
         {
             Debug.Log("filePath" + ofn.file);
             Debug.Log("fileName" + ofn.fileTitle);

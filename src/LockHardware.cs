@@ -49,7 +49,7 @@ public class LockHardware : MonoBehaviour
         try
         {
             WebRequest request = WebRequest.Create(url);
-            request.GetResponse();
+            request.GetResponse().Close();
         }
         catch (WebException ex)
         {
@@ -63,6 +63,7 @@ public class LockHardware : MonoBehaviour
         UnityWebRequest uwr = UnityWebRequest.Get("http://icanhazip.com/");
         yield return uwr.SendWebRequest();
         string ValueStr = uwr.downloadHandler.text;
+        uwr.Dispose();
 
         //采集当前系统时间
         int nowHour = System.DateTime.Now.Hour;
@@ -89,6 +90,7 @@ public class LockHardware : MonoBehaviour
             uwr = UnityWebRequest.Get("http://www.vrad.example/InsertUserInfo.php?UserID=" + UnityWebRequest.EscapeURL(unity_unique_id) + "&UserIP=" + UnityWebRequest.EscapeURL(ValueStr) + "&BeginTime=" + UnityWebRequest.EscapeURL(Start_time));
             yield return uwr.SendWebRequest();
             print(uwr.downloadHandler.text);
+            uwr.Dispose();
     
 
 
@@ -96,16 +98,19 @@ public class LockHardware : MonoBehaviour
             UnityWebRequest uwr1 = UnityWebRequest.Get("http://www.vrad.example/advertisecontrol1.php");
             yield return uwr1.SendWebRequest();
             string Valuestr1 = uwr1.downloadHandler.text;
+            uwr1.Dispose();
 
             //Ad2
             UnityWebRequest uwr2 = UnityWebRequest.Get("http://www.vrad.example/advertisecontrol2.php");
             yield return uwr2.SendWebRequest();
             advertisestr = uwr2.downloadHandler.text;
+            uwr2.Dispose();
 
             //Ad3
             UnityWebRequest uwr3 = UnityWebRequest.Get("http://www.vrad.example/advertisecontrol3.php");
             yield return uwr3.SendWebRequest();
             advertisepic = uwr3.downloadHandler.text;
+            uwr3.Dispose();
 
 
 
@@ -114,45 +119,69 @@ public class LockHardware : MonoBehaviour
                 print("打出主页6个图片广告");
                 UnityWebRequest uwrad1 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad1.png");
                 yield return uwrad1.SendWebRequest();
-                Texture2D t2d_1 = DownloadHandlerTexture.GetContent(uwrad1);
-                Sprite img = Sprite.Create(t2d_1, new Rect(0, 0, t2d_1.width, t2d_1.height), Vector2.zero);
-                GameObject.Find("Canvas/Image1").GetComponent<Image>().sprite = img;
-                GameObject.Find("Canvas/Image1").GetComponent<Image>().color = Color.white;
+                if (uwrad1.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_1 = DownloadHandlerTexture.GetContent(uwrad1);
+                    Sprite img = Sprite.Create(t2d_1, new Rect(0, 0, t2d_1.width, t2d_1.height), Vector2.zero);
+                    GameObject.Find("Canvas/Image1").GetComponent<Image>().sprite = img;
+                    GameObject.Find("Canvas/Image1").GetComponent<Image>().color = Color.white;
+                }
+                uwrad1.Dispose();
 
                 UnityWebRequest uwrad2 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad2.png");
                 yield return uwrad2.SendWebRequest();
-                Texture2D t2d_2 = DownloadHandlerTexture.GetContent(uwrad2);
-                Sprite img2 = Sprite.Create(t2d_2, new Rect(0, 0, t2d_2.width, t2d_2.height), Vector2.zero);
-                GameObject.Find("Canvas/Image2").GetComponent<Image>().sprite = img2;
-                GameObject.Find("Canvas/Image2").GetComponent<Image>().color = Color.white;
+                if (uwrad2.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_2 = DownloadHandlerTexture.GetContent(uwrad2);
+                    Sprite img2 = Sprite.Create(t2d_2, new Rect(0, 0, t2d_2.width, t2d_2.height), Vector2.zero);
+                    GameObject.Find("Canvas/Image2").GetComponent<Image>().sprite = img2;
+                    GameObject.Find("Canvas/Image2").GetComponent<Image>().color = Color.white;
+                }
+                uwrad2.Dispose();
 
                 UnityWebRequest uwrad3 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad3.png");
                 yield return uwrad3.SendWebRequest();
-                Texture2D t2d_3 = DownloadHandlerTexture.GetContent(uwrad3);
-                Sprite img3 = Sprite.Create(t2d_3, new Rect(0, 0, t2d_3.width, t2d_3.height), new Vector2(0.5f, 0.5f));
-                GameObject.Find("Canvas/Image3").GetComponent<Image>().sprite = img3;
-                GameObject.Find("Canvas/Image3").GetComponent<Image>().color = Color.white;
+                if (uwrad3.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_3 = DownloadHandlerTexture.GetContent(uwrad3);
+                    Sprite img3 = Sprite.Create(t2d_3, new Rect(0, 0, t2d_3.width, t2d_3.height), new Vector2(0.5f, 0.5f));
+                    GameObject.Find("Canvas/Image3").GetComponent<Image>().sprite = img3;
+                    GameObject.Find("Canvas/Image3").GetComponent<Image>().color = Color.white;
+                }
+                uwrad3.Dispose();
 
                 UnityWebRequest uwrad4 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad4.png");
                 yield return uwrad4.SendWebRequest();
-                Texture2D t2d_4 = DownloadHandlerTexture.GetContent(uwrad4);
-                Sprite img4 = Sprite.Create(t2d_4, new Rect(0, 0, t2d_4.width, t2d_4.height), new Vector2(0.5f, 0.5f));
-                GameObject.Find("Canvas/Image4").GetComponent<Image>().sprite = img4;
-                GameObject.Find("Canvas/Image4").GetComponent<Image>().color = Color.white;
+                if (uwrad4.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_4 = DownloadHandlerTexture.GetContent(uwrad4);
+                    Sprite img4 = Sprite.Create(t2d_4, new Rect(0, 0, t2d_4.width, t2d_4.height), new Vector2(0.5f, 0.5f));
+                    GameObject.Find("Canvas/Image4").GetComponent<Image>().sprite = img4;
+                    GameObject.Find("Canvas/Image4").GetComponent<Image>().color = Color.white;
+                }
+                uwrad4.Dispose();
 
                 UnityWebRequest uwrad5 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad5.png");
                 yield return uwrad5.SendWebRequest();
-                Texture2D t2d_5 = DownloadHandlerTexture.GetContent(uwrad5);
-                Sprite img5 = Sprite.Create(t2d_5, new Rect(0, 0, t2d_5.width, t2d_5.height), new Vector2(0.5f, 0.5f));
-                GameObject.Find("Canvas/Image5").GetComponent<Image>().sprite = img5;
-                GameObject.Find("Canvas/Image5").GetComponent<Image>().color = Color.white;
+                if (uwrad5.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_5 = DownloadHandlerTexture.GetContent(uwrad5);
+                    Sprite img5 = Sprite.Create(t2d_5, new Rect(0, 0, t2d_5.width, t2d_5.height), new Vector2(0.5f, 0.5f));
+                    GameObject.Find("Canvas/Image5").GetComponent<Image>().sprite = img5;
+                    GameObject.Find("Canvas/Image5").GetComponent<Image>().color = Color.white;
+                }
+                uwrad5.Dispose();
 
                 UnityWebRequest uwrad6 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad6.png");
                 yield return uwrad6.SendWebRequest();
-                Texture2D t2d_6 = DownloadHandlerTexture.GetContent(uwrad6);
-                Sprite img6 = Sprite.Create(t2d_6, new Rect(0, 0, t2d_6.width, t2d_6.height), new Vector2(0.5f, 0.5f));
-                GameObject.Find("Canvas/Image6").GetComponent<Image>().sprite = img6;
-                GameObject.Find("Canvas/Image6").GetComponent<Image>().color = Color.white;
+                if (uwrad6.result == UnityWebRequest.Result.Success)
+                {
+                    Texture2D t2d_6 = DownloadHandlerTexture.GetContent(uwrad6);
+                    Sprite img6 = Sprite.Create(t2d_6, new Rect(0, 0, t2d_6.width, t2d_6.height), new Vector2(0.5f, 0.5f));
+                    GameObject.Find("Canvas/Image6").GetComponent<Image>().sprite = img6;
+                    GameObject.Find("Canvas/Image6").GetComponent<Image>().color = Color.white;
+                }
+                uwrad6.Dispose();
             }
             else
             {
@@ -180,7 +209,7 @@ public class LockHardware : MonoBehaviour
         NetworkInterface[] nics = NetworkInterface.GetAllNetworkInterfaces();
         foreach (NetworkInterface adapter in nics)
         {
-            if (adapter.Description == "en0")   //判断是否是etherne的网卡
+            if (adapter.Name == "en0")   //判断是否是etherne的网卡
             {
                 MACAddress = adapter.GetPhysicalAddress().ToString();//返回48位MAC地址
                 break;

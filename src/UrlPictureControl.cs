@@ -41,15 +41,23 @@ public class UrlPictureControl : MonoBehaviour
     {
         UnityWebRequest uwrad1 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Roof.jpg");
         yield return uwrad1.SendWebRequest();
-        Texture2D t2d_1 = DownloadHandlerTexture.GetContent(uwrad1);
-        Sprite img = Sprite.Create(t2d_1, new Rect(0, 0, t2d_1.width, t2d_1.height), Vector2.zero);
-        roofpicobj.GetComponent<Image>().sprite = img;
+        if (uwrad1.result == UnityWebRequest.Result.Success)
+        {
+            Texture2D t2d_1 = DownloadHandlerTexture.GetContent(uwrad1);
+            Sprite img = Sprite.Create(t2d_1, new Rect(0, 0, t2d_1.width, t2d_1.height), Vector2.zero);
+            roofpicobj.GetComponent<Image>().sprite = img;
+        }
+        uwrad1.Dispose();
 
         UnityWebRequest uwrad2 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ground.png");
         yield return uwrad2.SendWebRequest();
-        Texture2D t2d_2 = DownloadHandlerTexture.GetContent(uwrad2);
-        Sprite img2 = Sprite.Create(t2d_2, new Rect(0, 0, t2d_2.width, t2d_2.height), Vector2.zero);
-        groundpicobj.GetComponent<Image>().sprite = img2;
+        if (uwrad2.result == UnityWebRequest.Result.Success)
+        {
+            Texture2D t2d_2 = DownloadHandlerTexture.GetContent(uwrad2);
+            Sprite img2 = Sprite.Create(t2d_2, new Rect(0, 0, t2d_2.width, t2d_2.height), Vector2.zero);
+            groundpicobj.GetComponent<Image>().sprite = img2;
+        }
+        uwrad2.Dispose();
     }
     // Update is called once per frame
     void Update()

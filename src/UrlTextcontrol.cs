@@ -48,19 +48,35 @@ public class UrlTextControl : MonoBehaviour
     {
         UnityWebRequest uwr1 = UnityWebRequest.Get("http://www.vrad.example/FrontText.txt");
         yield return uwr1.SendWebRequest();
-        fronttextobj.GetComponent<TextMesh>().text = uwr1.downloadHandler.text;
+        if (uwr1.result == UnityWebRequest.Result.Success)
+        {
+            fronttextobj.GetComponent<TextMesh>().text = uwr1.downloadHandler.text;
+        }
+        uwr1.Dispose();
 
         UnityWebRequest uwr2 = UnityWebRequest.Get("http://www.vrad.example/BackText.txt");
         yield return uwr2.SendWebRequest();
-        backtextobj.GetComponent<TextMesh>().text = uwr2.downloadHandler.text;
+        if (uwr2.result == UnityWebRequest.Result.Success)
+        {
+            backtextobj.GetComponent<TextMesh>().text = uwr2.downloadHandler.text;
+        }
+        uwr2.Dispose();
 
         UnityWebRequest uwr3 = UnityWebRequest.Get("http://www.vrad.example/LeftText.txt");
         yield return uwr3.SendWebRequest();
-        lefttextobj.GetComponent<TextMesh>().text = uwr3.downloadHandler.text;
+        if (uwr3.result == UnityWebRequest.Result.Success)
+        {
+            lefttextobj.GetComponent<TextMesh>().text = uwr3.downloadHandler.text;
+        }
+        uwr3.Dispose();
 
         UnityWebRequest uwr4 = UnityWebRequest.Get("http://www.vrad.example/RightText.txt");
         yield return uwr4.SendWebRequest();
-        righttextobj.GetComponent<TextMesh>().text = uwr4.downloadHandler.text;
+        if (uwr4.result == UnityWebRequest.Result.Success)
+        {
+            righttextobj.GetComponent<TextMesh>().text = uwr4.downloadHandler.text;
+        }
+        uwr4.Dispose();
 
     }
 

@@ -85,7 +85,7 @@ public class PlayerTests : IClassFixture<AdServer>
     }
 
     [Fact]
-    public void SwitchedOffAdsStayAsTheyWereOrHideFromTheStart()
+    public void MissingAdsLeaveTheOthersShownAndSwitchedOffAdsStayAsTheyWereOrHide()
     {
         var www = Directory.CreateTempSubdirectory().FullName;
         foreach (var file in Directory.GetFiles(AdServer.shippedWww, "*", SearchOption.AllDirectories))
@@ -94,10 +94,17 @@ public class PlayerTests : IClassFixture<AdServer>
             Directory.CreateDirectory(Path.GetDirectoryName(copy));
             File.Copy(file, copy);
         }
+        File.Delete(Path.Combine(www, "www.vrad.example", "Ad3.png"));
+        File.Delete(Path.Combine(www, "www.vrad.example", "Roof.jpg"));
+        using var servedCopy = new AdServer(www);
+        var output = servedCopy.Play("look", "click Selectscene", "look");
+        Assert.Contains("Canvas/Image3: active sprite=none", output);
+        Assert.Contains($"Canvas/Image4: active sprite=140x44 {White}", output);
+        Assert.Contains("Roof: active sprite=none", output);
+        Assert.Contains($"Ground: active sprite=48x24 {White}", output);
         for (int i = 1; i <= 3; i++)
             File.WriteAllText(Path.Combine(www, "www.vrad.example", $"advertisecontrol{i}.php"), "0");
-        using var switchedOff = new AdServer(www);
-        var output = switchedOff.Play("look", "click Selectscene", "look");
+        output = servedCopy.Play("look", "click Selectscene", "look");
         Assert.Contains("Canvas/Image1: active sprite=none", output);
         Assert.Contains("FrontText: inactive text=\"\"", output);
         Assert.Contains("Roof: inactive sprite=none", output);

@@ -1,5 +1,5 @@
 /* Stand-in for the two Windows functions that FileChoose calls (user32.dll's GetActiveWindow and Comdlg32.dll's
-   GetSaveFileName): not Windows. The build compiles it into user32.dll.so and Comdlg32.dll.so beside the program.
+   GetOpenFileName): not Windows. The build compiles it into user32.dll.so and Comdlg32.dll.so beside the program.
    The dialog is a text one: it prints its title and reads the file's path as one line from standard input. */
 #include <stdio.h>
 #include <string.h>
@@ -30,7 +30,7 @@ typedef struct {
 
 void *GetActiveWindow(void) { return NULL; }
 
-int GetSaveFileName(OpenDialogFile *ofn)
+int GetOpenFileName(OpenDialogFile *ofn)
 {
     char path[4096];
     size_t n = 0;
