@@ -9,15 +9,14 @@ public class GetPictureurl : MonoBehaviour
 
     void Start()
     {
-        FileStream s1 = System.IO.File.OpenRead(FileChoose.pictureurl);     //FileStream读取文件流。
-        int length = 0;
-        length = (int)s1.Length;
-        byte[] sendbytes = new byte[length];        //注意：若照片较大，可以在此修改。
-        s1.Read(sendbytes, 0, length);
+        FileStream picturestream = System.IO.File.OpenRead(FileChoose.pictureurl);     //FileStream读取文件流。
+        int length = (int)picturestream.Length;
+        byte[] picturebytes = new byte[length];        //注意：若照片较大，可以在此修改。
+        picturestream.Read(picturebytes, 0, length);
         Debug.Log(string.Format("长度为{0}",length));
-        s1.Close();
+        picturestream.Close();
         Texture2D texture = new Texture2D(5, 5);//从图片文件中直接加载字节数组
-        texture.LoadImage(sendbytes);
+        texture.LoadImage(picturebytes);
         Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), new Vector2(0.5f, 0.5f));
         Debug.Log(string.Format("宽度为{0}，高度为{1}", texture.width, texture.height));
         GameObject.Find("Sphere").GetComponent<MeshRenderer>().materials[0].SetTexture("_MainTex", texture);
