@@ -51,7 +51,7 @@ public class LockHardware : MonoBehaviour
             WebRequest request = WebRequest.Create(url);
             request.GetResponse().Close();
         }
-        catch (WebException ex)
+        catch (WebException)
         {
             return false;
         }
@@ -62,7 +62,7 @@ public class LockHardware : MonoBehaviour
     {
         UnityWebRequest uwr = UnityWebRequest.Get("http://icanhazip.com/");
         yield return uwr.SendWebRequest();
-        string ValueStr = uwr.downloadHandler.text;
+        string WANIp = uwr.downloadHandler.text;
         uwr.Dispose();
 
         //采集当前系统时间
@@ -87,7 +87,7 @@ public class LockHardware : MonoBehaviour
         {
             Debug.Log("服务器登录成功:");
       
-            uwr = UnityWebRequest.Get("http://www.vrad.example/InsertUserInfo.php?UserID=" + UnityWebRequest.EscapeURL(unity_unique_id) + "&UserIP=" + UnityWebRequest.EscapeURL(ValueStr) + "&BeginTime=" + UnityWebRequest.EscapeURL(Start_time));
+            uwr = UnityWebRequest.Get("http://www.vrad.example/InsertUserInfo.php?UserID=" + UnityWebRequest.EscapeURL(unity_unique_id) + "&UserIP=" + UnityWebRequest.EscapeURL(WANIp) + "&BeginTime=" + UnityWebRequest.EscapeURL(Start_time));
             yield return uwr.SendWebRequest();
             print(uwr.downloadHandler.text);
             uwr.Dispose();
@@ -97,7 +97,7 @@ public class LockHardware : MonoBehaviour
             //Ad1
             UnityWebRequest uwr1 = UnityWebRequest.Get("http://www.vrad.example/advertisecontrol1.php");
             yield return uwr1.SendWebRequest();
-            string Valuestr1 = uwr1.downloadHandler.text;
+            string advertisehome = uwr1.downloadHandler.text;
             uwr1.Dispose();
 
             //Ad2
@@ -114,7 +114,7 @@ public class LockHardware : MonoBehaviour
 
 
 
-            if (Valuestr1.Equals("1"))
+            if (advertisehome.Equals("1"))
             {
                 print("打出主页6个图片广告");
                 UnityWebRequest uwrad1 = UnityWebRequestTexture.GetTexture("http://www.vrad.example/Ad1.png");
